@@ -61,7 +61,7 @@ public class GraviGun : Photon.MonoBehaviour {
                 current_prop = hit.transform.gameObject.GetComponent<Prop>();
                 if (current_prop == null)
                     return;
-                if (RoomProperties.GetGameMode() == GameMode.TTT) {
+                if (RoomProperties.GetGameMode() == RoomProperties.GameMode.TTT) {
                     // In TTT a prop that CanGet refuses is still let through while an earlier grab
                     // is pending, so a second click during the ownership wait starts another
                     // coroutine.

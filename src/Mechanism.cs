@@ -14,7 +14,7 @@ public class Mechanism : Photon.MonoBehaviour
 
     public void DoAction()
     {
-        if (RoomProperties.GetGameMode() == GameMode.Battle)
+        if (RoomProperties.GetGameMode() == RoomProperties.GameMode.Battle)
         {
             if (photonView.isMine)
             {

@@ -5,7 +5,7 @@ using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 public class RoomProperties : MonoBehaviour
 {
-  public enum GameMode { Building_Free, Building_Private }
+  public enum GameMode { Building_Free, Building_Private, Building_Share, Adventure, TTT, Battle, Deathmatch }
 
   /// <summary>
   /// Each setter sends a single-key table, so other room properties are left as they are.

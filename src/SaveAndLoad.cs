@@ -162,8 +162,8 @@ public class SaveAndLoad : MonoBehaviour
             }
 
             // Names starting with "Prop" count against the prop limit and everything else against
-            // the vehicle limit; the check indexes four characters, so shorter names throw.
-            if (node.Name[0] == 'P' && node.Name[1] == 'r' && node.Name[2] == 'o' && node.Name[3] == 'p')
+            // the vehicle limit; shorter names such as "Car" count as vehicles.
+            if (node.Name.StartsWith("Prop"))
             {
                 // Loading stops at the first object over its limit, and later entries of either
                 // kind are dropped.

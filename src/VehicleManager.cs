@@ -36,7 +36,7 @@ public class VehicleManager : Photon.MonoBehaviour {
 		sit_down_process = true;
 		int player_id = PhotonNetwork.player.ID;
 		// Deathmatch: сидим в тачку.
-		if(RoomProperties.GetGameMode() == (int)GlobalCommand.GameMode.Deathmatch){
+		if(RoomProperties.GetGameMode() == RoomProperties.GameMode.Deathmatch){
 			// In Deathmatch a passenger seat needs no ownership, but the driver seat does. The
 			// wait lasts about 1.5 s, and boarding is abandoned if ownership never arrives.
 			if(!vehicle.CanSitOnDriverPlace()){
