@@ -65,6 +65,7 @@ namespace UnityEngine
         /// <summary>Forgets every scene object, timer and posted callback (a fresh player).</summary>
         public static void Reset()
         {
+            foreach (GameObject go in Objects().Where(g => g.transform.parent == null)) DestroyNow(go);
             objects.Clear(); routines.Clear(); timers.Clear(); to_destroy.Clear(); posted.Clear();
             keys_pending.Clear(); keys_now.Clear();
             scene_to_load = null; quit = false;
@@ -340,7 +341,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    bool serialized = (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && !f.IsInitOnly;
+                    bool serialized = (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly;
                     if (serialized) f.SetValue(to, CopyValue(f.GetValue(from), map));
                 }
             }

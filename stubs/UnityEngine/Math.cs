@@ -87,7 +87,7 @@ namespace UnityEngine
                 return new Vector3(Deg(ex), Deg(ey), Deg(ez));
             }
         }
-        private static float Deg(double rad) { float d = (float)(rad * 180.0 / Math.PI) % 360f; return d < 0f ? d + 360f : d; }
+        private static float Deg(double rad) { float d = (float)(rad * 180.0 / Math.PI) % 360f; return d < 0f ? d + 360f : d + 0f; }
 
         public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 

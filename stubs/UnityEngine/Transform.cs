@@ -35,6 +35,7 @@ namespace UnityEngine
         {
             Vector3 pos = position;
             Quaternion rot = rotation;
+            bool was = gameObject.activeInHierarchy;
             if (parent_transform != null) parent_transform.children.Remove(this);
             parent_transform = new_parent;
             if (new_parent != null) new_parent.children.Add(this);
@@ -43,6 +44,11 @@ namespace UnityEngine
                 position = pos;
                 rotation = rot;
             }
+            // Moving under an inactive parent deactivates the object, and back under an active one
+            // activates it.
+            if (!gameObject.in_scene || Engine.loading || destroyed || was == gameObject.activeInHierarchy) return;
+            if (was) Engine.Deactivate(gameObject);
+            else Engine.Activate(gameObject);
         }
 
         public Vector3 TransformPoint(Vector3 p)
