@@ -321,6 +321,7 @@ public static class Scenes
         {
             MakeProp(root, global::Prop.PropType.Default, "Mechanism").is_kinematic = true;
             root.GetComponent<Rigidbody>().isKinematic = true;
+            root.GetComponent<BoxCollider>().size = new Vector3(1f, 3f, 1f);
             root.AddComponent<Animator>();
             root.AddComponent<Mechanism>();
         });
@@ -340,7 +341,7 @@ public static class Scenes
     {
         root.tag = tag;
         root.AddComponent<PhotonView>();
-        root.AddComponent<Rigidbody>();
+        root.AddComponent<Rigidbody>().mass = 50f;
         root.AddComponent<BoxCollider>();
         var prop = root.AddComponent<Prop>();
         prop.type = type;
@@ -419,14 +420,14 @@ public static class Scenes
         var skins = root.AddComponent<SkinManager>();
         var weapons = root.AddComponent<WeaponManager>();
         var look = root.AddComponent<PlayerLook>();
-        var camera = Obj("Camera", root, false, "MainCamera", new Vector3(0f, 1.2f, 0f));
+        var camera = Obj("Camera", root, false, "MainCamera", new Vector3(0f, 0.7f, 0f));
         camera.AddComponent<Camera>();
         camera.AddComponent<SmoothCamera>();
         player.hp = 100f;
         player.camera = controller.camera = weapons.camera = look.camera = camera.transform;
-        player.third_camera = Obj("ThirdCamera", root, false, null, new Vector3(0f, 3f, -4f)).transform;
+        player.third_camera = Obj("ThirdCamera", root, false, null, new Vector3(0f, 2f, -4f)).transform;
         player.third_camera.gameObject.AddComponent<Camera>();
-        look.look_point = Obj("LookPoint", root, position: new Vector3(0f, 1.6f, 5f)).transform;
+        look.look_point = Obj("LookPoint", root, position: new Vector3(0f, 0.7f, 5f)).transform;
         controller.playerSpeed = 5f;
         controller.fly_speed = 10f;
 

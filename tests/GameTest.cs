@@ -69,6 +69,7 @@ public abstract class GameTest
 
     protected static void Map(int mode = 0, string map = "Desert")
     {
+        if (PhotonNetwork.room != null) PhotonNetwork.LeaveRoom();
         Lobby();
         var servers = Get<ServerList>("Menu");
         servers.SetMode(mode);

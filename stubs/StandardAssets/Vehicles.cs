@@ -61,7 +61,7 @@ namespace UnityStandardAssets.Vehicles.Aeroplane
         {
             EnginePower = Mathf.Clamp01(throttle) * MaxEnginePower;
             var body = GetComponent<Rigidbody>();
-            if (body != null) body.AddForce(transform.forward * EnginePower, ForceMode.Force);
+            if (body != null) body.AddForce(transform.forward * EnginePower, ForceMode.Acceleration);
         }
 
         public void ResetEngine() { EnginePower = 0f; }

@@ -30,17 +30,25 @@ namespace UnityEngine
         public bool enabled = true;
         public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 
+        // The centres of the spheres the collider is made of.
+        internal virtual Vector3[] Cores() { return new[] { transform.position }; }
+
         internal virtual Vector3 ClosestPoint(Vector3 p)
         {
-            Vector3 c = transform.position, d = p - c;
-            return d.magnitude <= radius ? p : c + d.normalized * radius;
+            return Cores().Select(c => (p - c).magnitude <= radius ? p : c + (p - c).normalized * radius).OrderBy(q => (q - p).magnitude).First();
         }
         internal bool Contains(Vector3 p) { return (ClosestPoint(p) - p).magnitude < 1e-4f; }
 
         // Distance along the ray to the surface, or -1 when the ray misses.
         internal virtual float Hit(Ray ray)
         {
-            Vector3 oc = ray.origin - transform.position;
+            float[] hits = Cores().Select(c => Hit(ray, c)).Where(t => t >= 0f).ToArray();
+            return hits.Length == 0 ? -1f : hits.Min();
+        }
+
+        private float Hit(Ray ray, Vector3 center)
+        {
+            Vector3 oc = ray.origin - center;
             float b = Vector3.Dot(oc, ray.direction), c = Vector3.Dot(oc, oc) - radius * radius;
             float disc = b * b - c;
             if (disc < 0f) return -1f;
@@ -50,7 +58,16 @@ namespace UnityEngine
     }
 
     public class SphereCollider : Collider { }
-    public class CapsuleCollider : Collider { }
+    // An upright capsule of the given height, made of three spheres.
+    public class CapsuleCollider : Collider
+    {
+        public float height = 2f;
+        internal override Vector3[] Cores()
+        {
+            Vector3 c = transform.position, h = Vector3.up * Math.Max(0f, height / 2f - radius);
+            return new[] { c - h, c, c + h };
+        }
+    }
 
     public class BoxCollider : Collider
     {
@@ -167,8 +184,7 @@ namespace UnityEngine
                 return Math.Abs(d.x) <= s.x && Math.Abs(d.y) <= s.y && Math.Abs(d.z) <= s.z;
             }
             if (a is BoxCollider) { Collider t = a; a = b; b = t; }
-            Vector3 center = a.transform.position;
-            return (b.ClosestPoint(center) - center).magnitude <= a.radius;
+            return a.Cores().Any(center => (b.ClosestPoint(center) - center).magnitude <= a.radius);
         }
 
         internal static void Step(float dt)
@@ -216,7 +232,7 @@ namespace UnityEngine
             Rigidbody body = c.attachedRigidbody;
             foreach (Collider ground in colliders.Where(g => !g.isTrigger && g.attachedRigidbody == null))
             {
-                Vector3 center = c.transform.position;
+                Vector3 center = c.Cores().OrderBy(x => (ground.ClosestPoint(x) - x).magnitude).First();
                 float reach = c is BoxCollider ? ((BoxCollider)c).size.y / 2f : c.radius;
                 Vector3 p = ground.ClosestPoint(center), d = center - p;
                 if (d.magnitude >= reach) continue;
