@@ -162,7 +162,7 @@ public class SaveAndLoad : MonoBehaviour
             }
 
             // Names starting with "Prop" count against the prop limit and everything else against
-            // the vehicle limit; shorter names such as "Car" count as vehicles.
+            // the vehicle limit, short names such as "Pro" included.
             if (node.Name.StartsWith("Prop"))
             {
                 // Loading stops at the first object over its limit, and later entries of either

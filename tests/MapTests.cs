@@ -291,7 +291,8 @@ public class MapTests : GameTest
     public void The_master_loads_the_chosen_save_up_to_the_room_limits()
     {
         Directory.CreateDirectory("Assets/SavePc");
-        File.WriteAllText("Assets/SavePc/b.xml", "<Desert><Car Px='10' Py='1' Pz='0' Hp='40' /><PropBox Px='-10' Kinematic='True' /><PropBox /><PropBox /><Car /></Desert>");
+        Engine.RegisterPrefab("Pro", root => { });
+        File.WriteAllText("Assets/SavePc/b.xml", "<Desert><Pro /><Car Px='10' Py='1' Pz='0' Hp='40' /><PropBox Px='-10' Kinematic='True' /><PropBox /><PropBox /><Car /></Desert>");
         Lobby();
         Edit("MaxProps", "2");
         Find("SavesContent").GetComponentInChildren<Button>().onClick.Invoke();
@@ -303,7 +304,8 @@ public class MapTests : GameTest
         Assert.Equal(2, Engine.SceneObjects().Count(g => g.name == "PropBox(Clone)"));
         Assert.True(Engine.SceneObjects().First(g => g.name == "PropBox(Clone)").GetComponent<Rigidbody>().isKinematic);
         Assert.Equal(2, RoomProperties.GetPropsCount());
-        Assert.Equal(1, RoomProperties.GetVehiclesCount());
+        Assert.Equal(2, RoomProperties.GetVehiclesCount());
+        Assert.NotNull(Find("Pro(Clone)"));
     }
 
     [Fact]

@@ -98,25 +98,28 @@ public class MenuTests : GameTest
         Edit("CheckPassword", "bad");
         Click("Join");
         Assert.Null(PhotonNetwork.room);
-        Edit("CheckPassword", "123");
-        Click("Join");
-        Assert.Equal("Locked", PhotonNetwork.room.name);
+        buttons[0].GetComponent<Button>().onClick.Invoke();
+        Run();
+        Assert.Equal("Open", PhotonNetwork.room.name);
         Assert.Equal("Gridsand", Application.loadedLevelName);
     }
 
     [Fact]
-    public void Find_game_joins_by_name_and_a_full_room_shows_a_toast()
+    public void Find_game_asks_a_locked_rooms_password_and_a_full_room_shows_a_toast()
     {
         Lobby();
         OtherRoom("Full", 1);
-        OtherRoom("Open", 4);
+        OtherRoom("Locked", 4, "123");
         Edit("FindName", "Full");
         string log = Output(() => { Click("Find"); });
         Assert.Contains("Toast: The server is full", log);
         Assert.Null(PhotonNetwork.room);
-        Edit("FindName", "Open");
+        Edit("FindName", "Locked");
         Click("Find");
-        Assert.Equal("Open", PhotonNetwork.room.name);
+        Assert.True(Shown("PasswordPanel"));
+        Edit("CheckPassword", "123");
+        Click("Join");
+        Assert.Equal("Locked", PhotonNetwork.room.name);
     }
 
     [Fact]
