@@ -116,7 +116,6 @@ namespace UnityEngine
         {
             return Engine.Objects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
         }
-        public static GameObject Find(string name) { return Engine.Objects().FirstOrDefault(g => g.name == name && g.activeInHierarchy); }
         public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
     }
 
@@ -153,7 +152,6 @@ namespace UnityEngine
                 if (awoken && game_object.in_scene && game_object.activeInHierarchy && !destroyed) Engine.SetRunning(this, value);
             }
         }
-        public bool isActiveAndEnabled { get { return running; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -165,7 +163,6 @@ namespace UnityEngine
             return routine == null ? null : Engine.StartRoutine(this, routine, method);
         }
         public void StopCoroutine(string method) { Engine.StopRoutines(this, method); }
-        public void StopAllCoroutines() { Engine.StopRoutines(this, null); }
         public void Invoke(string method, float time) { Engine.AddTimer(time, this, () => Engine.Call(this, method, new object[0])); }
         public static void print(object message) { Debug.Log(message); }
     }

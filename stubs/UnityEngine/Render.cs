@@ -15,7 +15,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public RenderTexture targetTexture;
-        public float fieldOfView = 60f;
         public static Camera main
         {
             get

@@ -28,8 +28,6 @@ namespace UnityEngine
         public Vector3 up { get { return rotation * Vector3.up; } }
         public Transform root { get { return parent_transform == null ? this : parent_transform.root; } }
         public Transform parent { get { return parent_transform; } set { SetParent(value); } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
 
         public void SetParent(Transform new_parent, bool worldPositionStays = true)
         {
