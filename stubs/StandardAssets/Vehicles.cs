@@ -14,13 +14,11 @@ namespace UnityStandardAssets.Vehicles.Car
         public float m_SteerSpeed = 60f;
         public float Steering { get; private set; }
         public float AccelInput { get; private set; }
-        public float BrakeInput { get; private set; }
 
         public void Move(float steering, float accel, float footbrake, float handbrake)
         {
             Steering = Mathf.Clamp(steering, -1f, 1f);
             AccelInput = Mathf.Clamp(accel, -1f, 1f);
-            BrakeInput = Mathf.Clamp(footbrake, -1f, 1f);
             var body = GetComponent<Rigidbody>();
             if (body == null || body.isKinematic) return;
             transform.Rotate(Vector3.up, Steering * m_SteerSpeed * Time.deltaTime);

@@ -130,7 +130,6 @@ namespace UnityEngine
         public override string name { get { return game_object.name; } set { game_object.name = value; } }
 
         public T GetComponent<T>() { return game_object.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return game_object.GetComponent(type); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return game_object.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return game_object.GetComponentsInChildren<T>(); }
         public T GetComponentInParent<T>() { return game_object.GetComponentInParent<T>(); }

@@ -10,7 +10,7 @@ using System.Text;
 namespace UnityEngine
 {
     public enum LightShadows { None, Hard, Soft }
-    public enum TextureFormat { RGB24, RGBA32 }
+    public enum TextureFormat { RGB24 }
 
     public class Camera : Behaviour
     {
