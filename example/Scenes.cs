@@ -250,7 +250,7 @@ public static class Scenes
         var foot = Obj("FootControls", canvas);
         Btn("Fly", foot, gui.Fly);
         Btn("Use", foot, gui.Use);
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < 5; i++)
         {
             int number = i;
             Btn("Weapon" + i, foot, () => gui.SelectWeapon(number));
@@ -288,7 +288,11 @@ public static class Scenes
     #region PREFABS
     static void Prefabs()
     {
-        Engine.RegisterPrefab("Explosion", root => root.AddComponent<ParticleSystem>());
+        Engine.RegisterPrefab("Explosion", root =>
+        {
+            root.AddComponent<ParticleSystem>();
+            root.AddComponent<DestroyObject>().time = 2f;
+        });
         Engine.RegisterPrefab("Blood", root => root.AddComponent<DestroyObject>().time = 1f);
         Engine.RegisterPrefab("Nickname", root => Obj("Text", root).AddComponent<TextMesh>().gameObject.AddComponent<LookAtCamera>());
         Engine.RegisterPrefab("ServerButton", root =>
@@ -361,7 +365,7 @@ public static class Scenes
             root.AddComponent<AudioSource>();
             var rocket = root.AddComponent<Rocket>();
             rocket.type = type;
-            rocket.speed = 30f;
+            rocket.speed = type == global::Rocket.RocketType.Grenade ? 15f : 30f;
             rocket.damage = 80f;
             rocket.radius = 5f;
             rocket.life_time = 5f;
@@ -432,15 +436,16 @@ public static class Scenes
         controller.fly_speed = 10f;
 
         var first_person = weapons.first_person = Obj("Weapons", camera);
-        first_person.AddComponent<Animator>();
+        first_person.AddComponent<Animator>().AddClipEvent("ChangeWeapon", "OnWeaponChangeEnd", 0.3f);
         first_person.AddComponent<AudioSource>();
         weapons.root_weapon = first_person.AddComponent<RootWeapon>();
         weapons.weapons = new[]
         {
-            MakeWeapon("GraviGun", first_person, global::Weapon.WeaponType.GraviGun, 1, 0f, 0f),
-            MakeWeapon("Rifle", first_person, global::Weapon.WeaponType.Rifle, 30, 10f, 100f),
-            MakeWeapon("Katana", first_person, global::Weapon.WeaponType.Katana, 1000, 50f, 2f),
-            MakeWeapon("RPG", first_person, global::Weapon.WeaponType.RPG, 1, 0f, 0f)
+            MakeWeapon("GraviGun", first_person, global::Weapon.WeaponType.GraviGun, 1, 0f, 0f, 0.2f),
+            MakeWeapon("Rifle", first_person, global::Weapon.WeaponType.Rifle, 30, 10f, 100f, 0.1f),
+            MakeWeapon("Katana", first_person, global::Weapon.WeaponType.Katana, 1000, 50f, 2f, 0.5f),
+            MakeWeapon("RPG", first_person, global::Weapon.WeaponType.RPG, 1, 0f, 0f, 0.5f),
+            MakeWeapon("GrenadeLauncher", first_person, global::Weapon.WeaponType.GrenadeLauncher, 1, 0f, 0f, 0.5f)
         };
         var gun = controller.gravi_gun = weapons.weapons[0].gameObject.AddComponent<GraviGun>();
         gun.camera = camera.transform;
@@ -459,10 +464,12 @@ public static class Scenes
         }
     }
 
-    static Weapon MakeWeapon(string name, GameObject parent, Weapon.WeaponType type, int bullets, float damage, float distance)
+    static Weapon MakeWeapon(string name, GameObject parent, Weapon.WeaponType type, int bullets, float damage, float distance, float fire_time)
     {
         var go = Obj(name, parent, false);
-        go.AddComponent<Animator>();
+        var animator = go.AddComponent<Animator>();
+        animator.AddClipEvent("Fire", "OnFireEnd", fire_time);
+        animator.AddClipEvent("Reload", "OnReloadEnd", 1f);
         go.AddComponent<AudioSource>();
         var weapon = go.AddComponent<Weapon>();
         weapon.weapon_type = type;

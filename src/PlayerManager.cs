@@ -46,6 +46,10 @@ public class PlayerManager : Photon.MonoBehaviour
 
     void Update()
     {
+        if (photonView.isMine)
+        {
+            UpdateDamageScreen();
+        }
     }
 
     void UpdateDamageScreen()
@@ -80,6 +84,7 @@ public class PlayerManager : Photon.MonoBehaviour
             if (death == true) {return;}
 
             hp = (float)hp - damage;
+            damaged = true;
             gui_manager.SetSliderHpValue(hp, 100f);
             m_rigidbody.AddForce(dir * explosion_force, ForceMode.Impulse);
 

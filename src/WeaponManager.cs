@@ -68,7 +68,9 @@ public class WeaponManager : Photon.MonoBehaviour
         if (weapon.weapon_type == Weapon.WeaponType.RPG || weapon.weapon_type == Weapon.WeaponType.GrenadeLauncher)
         {
             string rocket = weapon.weapon_type == Weapon.WeaponType.RPG ? "Rocket" : "Grenade";
-            PhotonNetwork.Instantiate(rocket, camera.position + camera.forward, camera.rotation, 0, null);
+            GameObject shell = PhotonNetwork.Instantiate(rocket, camera.position + camera.forward, camera.rotation, 0, null);
+            // The rocket drives itself; the grenade is thrown along the view and falls.
+            shell.GetComponent<Rigidbody>().velocity = camera.forward * shell.GetComponent<Rocket>().speed;
             return;
         }
         RaycastHit hit;
@@ -88,7 +90,7 @@ public class WeaponManager : Photon.MonoBehaviour
                 Prop prop = hit.transform.GetComponentInParent<Prop>();
                 if (prop.type == Prop.PropType.Explode || prop.type == Prop.PropType.Mine)
                 {
-                    prop.TakeDamageProp();
+                    prop.photonView.RPC("TakeDamageProp", PhotonTargets.All);
                 }
                 break;
         }

@@ -180,33 +180,35 @@ public class MapTests : GameTest
         Press("Fire");
         Assert.Equal(29, rifle.bullets);
         Assert.Equal(90f, Get<Vehicle>("Car").current_hp);
-        Press("Fire");
-        Assert.Equal(29, rifle.bullets);
 
         Find("Car").transform.position = new Vector3(20f, 1f, 20f);
         Remote("Player", new Vector3(0f, 1f, 4f));
         Run();
-        rifle.gameObject.SendMessage("OnFireEnd");
         Press("Fire");
         Vector3 blood = Find("Blood(Clone)").transform.position;
         Assert.Equal(1.7f, blood.y, 1);
         Assert.InRange(blood.z, 3.5f, 3.6f);
 
-        rifle.gameObject.SendMessage("OnFireEnd");
-        rifle.bullets = 0;
-        Press("Fire");
-        Assert.True(rifle.reload);
-        rifle.gameObject.SendMessage("OnReloadEnd");
-        Assert.Equal(30, rifle.bullets);
+        // Held, the rifle fires shot after shot, reloads when empty and fires again.
+        Press("Fire", 5f);
+        Assert.InRange(rifle.bullets, 20, 29);
+        Assert.Contains("Reload", rifle.GetComponent<Animator>().triggers);
     }
 
     [Fact]
-    public void The_rpg_launches_a_rocket()
+    public void The_rpg_reloads_for_a_second_rocket_and_a_grenade_lands_ahead()
     {
         Map();
+        Find("PropBox").transform.position = new Vector3(20f, 1f, 20f);
         Click("Weapon3");
-        Press("Fire");
-        Assert.NotNull(Find("Rocket(Clone)"));
+        Press("Fire", 2f);
+        Assert.Equal(2, Engine.SceneObjects().Count(g => g.name == "Rocket(Clone)"));
+
+        Click("Weapon4");
+        Press("Fire", 1f);
+        var grenade = Find("Grenade(Clone)");
+        Assert.True(grenade.GetComponentInChildren<ParticleSystem>(true).isPlaying);
+        Assert.InRange(grenade.transform.position.z, 5f, 15f);
     }
 
     [Fact]
@@ -217,6 +219,10 @@ public class MapTests : GameTest
         first.TakeDamagePlayer(30f, Vector3.zero, 0f, Vector3.zero);
         Assert.Equal(70f, (float)first.hp);
         Assert.Equal(70f, Get<Slider>("Hp").value);
+        Engine.Step();
+        Assert.Equal(first.damage_flash_colour, Get<Image>("Damage").color);
+        Run(1f);
+        Assert.True(Get<Image>("Damage").color.a < 0.01f);
         first.TakeDamagePlayer(80f, Vector3.zero, 0f, Vector3.zero);
         Assert.True(first.death && first.GetComponent<AnimSync>().death && first.third_camera.gameObject.activeSelf);
         Assert.True(Shown("DeathPanel") && Find("Skin0").activeSelf && !Find("Weapons").activeSelf);

@@ -121,12 +121,21 @@ namespace UnityEngine
         public Avatar avatar;
         private Dictionary<string, bool> bools = new Dictionary<string, bool>();
         public List<string> triggers = new List<string>();
+        [SerializeField] private List<(string trigger, string method, float length)> clip_events = new List<(string, string, float)>();
         public Vector3 look_at_position { get; private set; }
         public float look_at_weight { get; private set; }
 
         public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
-        public void SetTrigger(string name) { triggers.Add(name); }
+        public void SetTrigger(string name)
+        {
+            triggers.Add(name);
+            foreach (var clip in clip_events.Where(c => c.trigger == name))
+                Engine.AddTimer(clip.length, this, () => { if (running) gameObject.SendMessage(clip.method); });
+        }
+
+        /// <summary>Stand-in only: the clip a trigger plays calls method after length seconds, as its animation event.</summary>
+        public void AddClipEvent(string trigger, string method, float length) { clip_events.Add((trigger, method, length)); }
         public void SetLookAtPosition(Vector3 position) { look_at_position = position; }
         public void SetLookAtWeight(float weight, float bodyWeight) { look_at_weight = weight; }
     }
