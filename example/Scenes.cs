@@ -273,16 +273,16 @@ public static class Scenes
         gui.state_panels = new[] { foot, car.gameObject, plane, heli.gameObject, ship, free };
         foreach (GameObject panel in new[] { car.gameObject, plane, heli.gameObject, ship, free }) Btn("Exit", panel, vehicles.ExitVehicle);
 
-        Place("PropBox", new Vector3(0f, 1f, 5f));
-        Place("PropBarrel", new Vector3(-4f, 0.5f, 8f));
-        Place("PropMine", new Vector3(0f, 0.6f, -6f));
-        Place("Door", new Vector3(-6f, 1f, 0f));
-        Place("Car", new Vector3(6f, 1f, 0f));
-    }
-
-    static void Place(string prefab, Vector3 position)
-    {
-        Object.Instantiate(Resources.Load<GameObject>(prefab), position, Quaternion.identity).name = prefab;
+        // The map's own objects, spawned and counted as the game spawns them: by the master client
+        // only, and not under a save, which brings its own.
+        if (PhotonNetwork.isMasterClient && PlayerPrefs.GetString("SaveFile") == "")
+        {
+            game.SpawnObject("PropBox", new Vector3(0f, 1f, 5f));
+            game.SpawnObject("PropBarrel", new Vector3(-4f, 0.5f, 8f));
+            game.SpawnObject("PropMine", new Vector3(0f, 0.6f, -6f));
+            game.SpawnObject("PropDoor", new Vector3(-6f, 1f, 0f));
+            game.SpawnObject("Car", new Vector3(6f, 1f, 0f));
+        }
     }
 
     #region PREFABS
@@ -321,7 +321,7 @@ public static class Scenes
         MakeProp("PropBarrel", global::Prop.PropType.Explode);
         var mine = MakeProp("PropMine", global::Prop.PropType.Mine);
         mine.GetComponent<BoxCollider>().isTrigger = mine.GetComponent<Prop>().is_kinematic = true;
-        Engine.RegisterPrefab("Door", root =>
+        Engine.RegisterPrefab("PropDoor", root =>
         {
             MakeProp(root, global::Prop.PropType.Default, "Mechanism").is_kinematic = true;
             root.GetComponent<Rigidbody>().isKinematic = true;

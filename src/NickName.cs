@@ -7,7 +7,7 @@ public class NickName : MonoBehaviour
 
 	void Start()
 	{
-		// Only a saved name is pushed to Photon here; SetName stores and pushes later edits.
+		// The saved or generated name is pushed to Photon here; SetName stores and pushes later edits.
 		if (PlayerPrefs.HasKey("NameTest"))
 		{
 			string Name = PlayerPrefs.GetString("NameTest");
@@ -19,6 +19,7 @@ public class NickName : MonoBehaviour
 			// Random.Range with ints excludes the max, giving Player0 to Player9999.
 			string Name = "Player" + Random.Range(0, 10000);
 			PlayerPrefs.SetString("NameTest", Name);
+			PhotonNetwork.playerName = Name;
 			nick_name.text = Name;
 		}
 	}

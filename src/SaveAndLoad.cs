@@ -165,12 +165,10 @@ public class SaveAndLoad : MonoBehaviour
             // the vehicle limit, short names such as "Pro" included.
             if (node.Name.StartsWith("Prop"))
             {
-                // Loading stops at the first object over its limit, and later entries of either
-                // kind are dropped.
+                // An object over its limit is skipped, and loading goes on with the rest.
                 if (RoomProperties.GetPropsCount() >= RoomProperties.GetMaxProps())
                 {
-                    reader.Close();
-                    return;
+                    continue;
                 }
                 RoomProperties.AddPropsCount(1);
             }
@@ -178,8 +176,7 @@ public class SaveAndLoad : MonoBehaviour
             {
                 if (RoomProperties.GetVehiclesCount() >= RoomProperties.GetMaxVehicles())
                 {
-                    reader.Close();
-                    return;
+                    continue;
                 }
                 RoomProperties.AddVehiclesCount(1);
             }

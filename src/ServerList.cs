@@ -118,12 +118,12 @@ public class ServerList : MonoBehaviour
         if (props > max_props)
         {
             server_create_setup.max_props_input_field.text = max_props.ToString();
-            return;
+            props = max_props;
         }
         if (props < 0)
         {
             server_create_setup.max_props_input_field.text = "0";
-            return;
+            props = 0;
         }
         current_props = props;
     }
@@ -134,12 +134,12 @@ public class ServerList : MonoBehaviour
         if (vehi > max_vehicles)
         {
             server_create_setup.max_vehicles_input_field.text = max_vehicles.ToString();
-            return;
+            vehi = max_vehicles;
         }
         if (vehi < 0)
         {
             server_create_setup.max_vehicles_input_field.text = "0";
-            return;
+            vehi = 0;
         }
         current_vehicles = vehi;
     }

@@ -31,7 +31,7 @@ public abstract class GameTest
 
     protected static GameObject Find(string name)
     {
-        return Engine.SceneObjects().Where(g => g.name == name).OrderBy(g => g.GetComponent<Text>() != null).FirstOrDefault();
+        return Engine.SceneObjects().Where(g => g.name == name || g.name == name + "(Clone)").OrderBy(g => g.GetComponent<Text>() != null).FirstOrDefault();
     }
     protected static T Get<T>(string name) { return Find(name).GetComponent<T>(); }
     protected static bool Shown(string name) { GameObject go = Find(name); return go != null && go.activeInHierarchy; }

@@ -134,7 +134,8 @@ public class MapTests : GameTest
         Stand(new Vector3(-4f, 1f, 5f), 0f);
         Find("Car").transform.position = new Vector3(-6f, 1f, 11f);
         Find("PropBox").transform.position = new Vector3(-1f, 1f, 8f);
-        var second = PhotonNetwork.Instantiate("PropBarrel", new Vector3(-8f, 0.5f, 8f), Quaternion.identity, 0, null).GetComponent<Prop>();
+        Get<GameManager>("GameManager").SpawnObject("PropBarrel", new Vector3(-8f, 0.5f, 8f));
+        var second = Engine.SceneObjects().Last(g => g.name == "PropBarrel(Clone)").GetComponent<Prop>();
         Run();
         Get<Prop>("PropBarrel").TakeDamageProp();
         Run(1.5f);
@@ -143,6 +144,8 @@ public class MapTests : GameTest
         Assert.True(Get<Rigidbody>("PropBox").velocity.magnitude > 1f);
         Assert.True(second.explode_setup.explode);
         Assert.Null(Find("PropBarrel"));
+        // The box, the mine and the door still stand.
+        Assert.Equal(3, RoomProperties.GetPropsCount());
     }
 
     [Fact]
@@ -268,8 +271,8 @@ public class MapTests : GameTest
         Click("Save");
         var root = XDocument.Load("Assets/SavePc/a.xml").Root;
         Assert.Equal("Desert", root.Name.LocalName);
-        Assert.Equal(new[] { "Car", "Door", "PropBarrel", "PropBox", "PropMine" }, root.Elements().Select(e => e.Name.LocalName).OrderBy(n => n));
-        Assert.Equal(new[] { "-6", "True" }, new[] { "Px", "Kinematic" }.Select(a => Saved("a.xml", "Door").Attribute(a).Value));
+        Assert.Equal(new[] { "Car", "PropBarrel", "PropBox", "PropDoor", "PropMine" }, root.Elements().Select(e => e.Name.LocalName).OrderBy(n => n));
+        Assert.Equal(new[] { "-6", "True" }, new[] { "Px", "Kinematic" }.Select(a => Saved("a.xml", "PropDoor").Attribute(a).Value));
         Assert.Equal("75", Saved("a.xml", "Car").Attribute("Hp").Value);
         Assert.Null(Saved("a.xml", "PropBox").Attribute("Hp"));
 
@@ -304,13 +307,14 @@ public class MapTests : GameTest
         Find("SavesContent").GetComponentInChildren<Button>().onClick.Invoke();
         Run(0.2f);
         var cars = Engine.SceneObjects().Where(g => g.name == "Car(Clone)").ToArray();
-        Assert.Single(cars);
+        // The boxes over the prop limit are skipped; the car after them still loads.
+        Assert.Equal(2, cars.Length);
         Assert.Equal(40f, cars[0].GetComponent<Vehicle>().current_hp);
         Assert.Equal(10f, cars[0].transform.position.x);
         Assert.Equal(2, Engine.SceneObjects().Count(g => g.name == "PropBox(Clone)"));
         Assert.True(Engine.SceneObjects().First(g => g.name == "PropBox(Clone)").GetComponent<Rigidbody>().isKinematic);
         Assert.Equal(2, RoomProperties.GetPropsCount());
-        Assert.Equal(2, RoomProperties.GetVehiclesCount());
+        Assert.Equal(3, RoomProperties.GetVehiclesCount());
         Assert.NotNull(Find("Pro(Clone)"));
     }
 
@@ -330,7 +334,7 @@ public class MapTests : GameTest
     public void The_owner_works_a_mechanism_and_others_are_warned_except_in_battle()
     {
         Map();
-        var door = Get<Mechanism>("Door");
+        var door = Get<Mechanism>("PropDoor");
         var animator = door.GetComponent<Animator>();
         Stand(new Vector3(-3f, 1f, 0f), -90f);
         Click("Use");
@@ -343,7 +347,7 @@ public class MapTests : GameTest
         Assert.False(animator.GetBool("Open"));
 
         Map((int)RoomProperties.GameMode.Battle);
-        door = Get<Mechanism>("Door");
+        door = Get<Mechanism>("PropDoor");
         door.GetComponent<PhotonView>().ownerId = PhotonNetwork.AddRemotePlayer("Bob").ID;
         Assert.Contains("RPC DoActionOwner sent to Others", Output(door.DoAction));
         Assert.Equal("", TextOf("ChatText"));
@@ -360,7 +364,8 @@ public class MapTests : GameTest
         Assert.Equal(PhotonNetwork.room.name, TextOf("RoomName"));
         Assert.Equal("2/4", TextOf("PlayersCount"));
         var rows = Find("PlayersContent").GetComponentsInChildren<PlayerListButton>();
-        Assert.Equal(new[] { "", "Bob" }, rows.Select(r => r.GetComponentInChildren<Text>().text));
+        Assert.Matches("^Player[0-9]+$", PhotonNetwork.playerName);
+        Assert.Equal(new[] { PhotonNetwork.playerName, "Bob" }, rows.Select(r => r.GetComponentInChildren<Text>().text));
         Assert.False(rows[0].GetComponentInChildren<Button>(true).gameObject.activeSelf);
         Assert.Contains("RPC KickPlayer sent to Others", Output(() => rows[1].GetComponentInChildren<Button>().onClick.Invoke()));
     }
@@ -380,7 +385,8 @@ public class MapTests : GameTest
         Get<PhotonView>("PlayersPanel").RPC("KickPlayer", PhotonTargets.All, "Ann");
         Run();
         Assert.Equal("You were kicked from the server", TextOf("Kicked"));
-        Run(1f);
+        Remote("PropBox", Vector3.zero);
+        Assert.DoesNotContain("Exception", Output(() => Run(1f)));
         Assert.Null(PhotonNetwork.room);
         Assert.Equal("MainMenu", Application.loadedLevelName);
     }

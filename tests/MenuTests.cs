@@ -61,7 +61,7 @@ public class MenuTests : GameTest
         Assert.Equal("R1", room.name);
         Assert.Equal(8, room.maxPlayers);
         Assert.Equal(RoomProperties.GameMode.Adventure, RoomProperties.GetGameMode());
-        Assert.Equal(new object[] { "Moon", 10, 3, 0, 0, "pw" }, new[] { "Map", "MaxProps", "MaxVehicles", "PropsCount", "VehiclesCount", "Password" }.Select(k => room.customProperties[k]));
+        Assert.Equal(new object[] { "Moon", 10, 3, 4, 1, "pw" }, new[] { "Map", "MaxProps", "MaxVehicles", "PropsCount", "VehiclesCount", "Password" }.Select(k => room.customProperties[k]));
         Assert.Equal("Moon", Application.loadedLevelName);
     }
 
@@ -73,11 +73,9 @@ public class MenuTests : GameTest
         Edit("MaxVehicles", "-5");
         Assert.Equal("700", Get<InputField>("MaxProps").text);
         Assert.Equal("0", Get<InputField>("MaxVehicles").text);
-        Edit("MaxProps", "-1");
-        Assert.Equal("0", Get<InputField>("MaxProps").text);
         Click("Create");
         Assert.Matches("^Room [0-9]+$", PhotonNetwork.room.name);
-        Assert.Equal(new object[] { 400, 50 }, new[] { "MaxProps", "MaxVehicles" }.Select(k => PhotonNetwork.room.customProperties[k]));
+        Assert.Equal(new object[] { 700, 0 }, new[] { "MaxProps", "MaxVehicles" }.Select(k => PhotonNetwork.room.customProperties[k]));
         Assert.Null(PhotonNetwork.room.customProperties["Password"]);
     }
 

@@ -226,9 +226,11 @@ public static class PhotonNetwork
     public static bool LeaveRoom()
     {
         if (room == null) return false;
-        Leave();
+        // The room stays until the leave completes in the next frame.
         Engine.Post(() =>
         {
+            if (room == null) return;
+            Leave();
             Engine.Broadcast("OnLeftRoom");
             insideLobby = connected;
             if (connected) Engine.Broadcast("OnJoinedLobby");
