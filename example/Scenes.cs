@@ -212,7 +212,7 @@ public static class Scenes
         gui.damage_image = Obj("Damage", canvas).AddComponent<Image>();
         gui.physic_gun_buttons = Obj("GunButtons", canvas, false);
         Btn("Freeze", gui.physic_gun_buttons, gui.FreezeObject);
-        Tog("Rotate", gui.physic_gun_buttons, gui.SetRotation);
+        gui.rotation_toggle = Tog("Rotate", gui.physic_gun_buttons, gui.SetRotation);
         gui.death_panel = Obj("DeathPanel", canvas, false);
         gui.kick_text_panel = Obj("KickPanel", canvas, false);
         Label("Kicked", gui.kick_text_panel).gameObject.AddComponent<LocalizationText>();
@@ -378,6 +378,8 @@ public static class Scenes
     {
         MakeProp(root, global::Prop.PropType.Vehicle, "Vehicle");
         root.GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 4f);
+        // A little drag, as the wheels' and air's friction, lets a vehicle left alone come to rest.
+        root.GetComponent<Rigidbody>().drag = 1f;
         root.AddComponent<CameraConfig>();
         var vehicle = root.AddComponent<Vehicle>();
         vehicle.type_vehicle = type;
@@ -431,7 +433,7 @@ public static class Scenes
         player.camera = controller.camera = weapons.camera = look.camera = camera.transform;
         player.third_camera = Obj("ThirdCamera", root, false, null, new Vector3(0f, 2f, -4f)).transform;
         player.third_camera.gameObject.AddComponent<Camera>();
-        look.look_point = Obj("LookPoint", root, position: new Vector3(0f, 0.7f, 5f)).transform;
+        look.look_point = Obj("LookPoint", camera, position: new Vector3(0f, 0f, 5f)).transform;
         controller.playerSpeed = 5f;
         controller.fly_speed = 10f;
 

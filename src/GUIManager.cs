@@ -21,6 +21,7 @@ public class GUIManager : MonoBehaviour
     public Slider hp_slider;
     public Image damage_image;
     public GameObject physic_gun_buttons;
+    public Toggle rotation_toggle;
     public GameObject death_panel;
     public GameObject kick_text_panel;
     public PlayersListSetup players_list_setup = new PlayersListSetup();
@@ -40,6 +41,11 @@ public class GUIManager : MonoBehaviour
     public void ActivePhysicGunButtons(bool active)
     {
         physic_gun_buttons.SetActive(active);
+        // The gun ends rotate mode on every drop, so its toggle goes off with the buttons.
+        if (!active)
+        {
+            rotation_toggle.isOn = false;
+        }
     }
 
     public void SetGuiState(GuiState new_state)
@@ -58,7 +64,7 @@ public class GUIManager : MonoBehaviour
         {
             panel.SetActive(false);
         }
-        physic_gun_buttons.SetActive(false);
+        ActivePhysicGunButtons(false);
         death_panel.SetActive(true);
     }
 

@@ -62,10 +62,7 @@ public class GraviGun : Photon.MonoBehaviour {
                 if (current_prop == null)
                     return;
                 if (RoomProperties.GetGameMode() == RoomProperties.GameMode.TTT) {
-                    // In TTT a prop that CanGet refuses is still let through while an earlier grab
-                    // is pending, so a second click during the ownership wait starts another
-                    // coroutine.
-                    if (!current_prop.CanGet() && !take_process)
+                    if (!current_prop.CanGet() || take_process)
                         return;
                 } else {
                     if (!current_prop.photonView.isMine) {

@@ -20,7 +20,7 @@ public class SkinManager : Photon.MonoBehaviour
 
     private Animator animator;
 
-    private int network_weapon_number;
+    private int network_weapon_number = -1;
 
     private int last_network_weapon;
 
@@ -60,8 +60,8 @@ public class SkinManager : Photon.MonoBehaviour
     public void ActiveWeapon(int number)
     {
         // Repeating the current weapon number returns early, so a weapon sent again does not
-        // toggle the models. Because the field starts at 0, asking for weapon 0 first does
-        // nothing.
+        // toggle the models. The field starts at no weapon, so the first number asked for, 0
+        // included, is shown.
         if (network_weapon_number != number)
         {
             network_weapon_number = number;

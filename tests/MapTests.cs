@@ -95,7 +95,7 @@ public class MapTests : GameTest
         Get<Toggle>("Rotate").isOn = true;
         Assert.True(gun.rotation);
         Click("Freeze");
-        Assert.False(gun.take || Shown("GunButtons"));
+        Assert.False(gun.take || Shown("GunButtons") || Get<Toggle>("Rotate").isOn);
         Assert.True(box.GetComponent<Rigidbody>().isKinematic);
         Assert.Null(box.transform.parent);
 
@@ -121,10 +121,25 @@ public class MapTests : GameTest
 
         Map((int)RoomProperties.GameMode.TTT);
         view = Get<PhotonView>("PropBox");
-        view.ownerId = PhotonNetwork.AddRemotePlayer("Bob").ID;
+        int bob = view.ownerId = PhotonNetwork.AddRemotePlayer("Bob").ID;
         Press("Fire");
         Assert.True(Me.GetComponentInChildren<GraviGun>().take);
         Assert.True(view.isMine);
+
+        // While a grab waits for ownership, a click on a prop that CanGet refuses grabs nothing.
+        Press("Fire");
+        GameObject box = Find("PropBox"), barrel = Find("PropBarrel");
+        box.GetComponent<Prop>().take = true;
+        view.ownerId = barrel.GetComponent<PhotonView>().ownerId = bob;
+        barrel.transform.position = new Vector3(0f, 1.7f, 3f);
+        box.transform.position = new Vector3(20f, 1f, 20f);
+        UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.SetButtonDown("Fire");
+        Engine.Step();
+        UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.SetButtonUp("Fire");
+        barrel.transform.position = new Vector3(20f, 1f, -20f);
+        box.transform.position = new Vector3(0f, 1.7f, 3f);
+        Press("Fire");
+        Assert.False(Me.GetComponentInChildren<GraviGun>().take || view.isMine);
     }
 
     [Fact]
@@ -401,11 +416,14 @@ public class MapTests : GameTest
         Assert.Equal("Bob", other.name);
         Assert.True(skins.player_skins[1].model.activeSelf && !skins.player_skins[0].model.activeSelf);
         Assert.Equal("Avatar1", other.GetComponent<Animator>().avatar.name);
+        float level = other.GetComponent<Animator>().look_at_position.y;
 
         object[] sent = Stream(s => Me.GetComponent<WeaponManager>().OnPhotonSerializeView(s, null));
         Assert.Equal(new object[] { 0, false }, sent);
-        other.GetComponent<WeaponManager>().OnPhotonSerializeView(new PhotonStream(false, new object[] { 2, true }), null);
+        other.GetComponent<WeaponManager>().OnPhotonSerializeView(new PhotonStream(false, sent), null);
         var network = skins.player_skins[1].root_network_weapon;
+        Assert.True(network.weapon_skins[0].activeSelf);
+        other.GetComponent<WeaponManager>().OnPhotonSerializeView(new PhotonStream(false, new object[] { 2, true }), null);
         Assert.True(network.weapon_skins[2].activeSelf && network.physic_gun_halo.activeSelf);
         Assert.False(network.weapon_skins[0].activeSelf);
 
@@ -413,6 +431,7 @@ public class MapTests : GameTest
         other.GetComponent<AnimSync>().OnPhotonSerializeView(new PhotonStream(false, Stream(s => { s.SendNext(true); s.SendNext(false); })), null);
         Run(1f);
         Assert.Equal(30f, other.GetComponent<PlayerLook>().camera.localEulerAngles.x, 0);
+        Assert.True(other.GetComponent<Animator>().look_at_position.y < level - 1f);
         Assert.True(other.GetComponent<Animator>().GetBool("Move"));
     }
 

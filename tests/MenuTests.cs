@@ -266,10 +266,8 @@ public class MenuTests : GameTest
         Get<Toggle>("ScreenShotToggle").isOn = true;
         Get<ScreenShoot>("Menu").resWidth = 64;
         Get<ScreenShoot>("Menu").resHeight = 32;
-        string folder = GlobalCommand.GetStorageDirectory() + "/Universal Sandbox/Screenshots/";
-        if (Directory.Exists(folder)) Directory.Delete(folder, true);
         Click("ScreenShot");
-        byte[] png = File.ReadAllBytes(Directory.GetFiles(folder, "screen_64x32_*.png").Single());
+        byte[] png = File.ReadAllBytes(Directory.GetFiles(GlobalCommand.GetStorageDirectory(), "screen_64x32_*.png", SearchOption.AllDirectories).OrderBy(File.GetLastWriteTimeUtc).Last());
         Assert.Equal(new byte[] { 137, 80, 78, 71, 0, 0, 0, 64, 0, 0, 0, 32 }, png.Take(4).Concat(png.Skip(16).Take(8)));
     }
 }

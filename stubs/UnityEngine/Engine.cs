@@ -93,6 +93,8 @@ namespace UnityEngine
             Loop("FixedUpdate");
             Guard(() => Physics.Step(dt));
             Loop("Update");
+            foreach (Behaviour b in Running().Where(b => b.started && b.GetComponent<Animator>()?.enabled == true))
+                Call(b, "OnAnimatorIK", new object[] { 0 });
             foreach (Coroutine r in routines.ToArray())
             {
                 if (r.done || !r.owner || !r.owner.gameObject.activeInHierarchy) { r.done = true; continue; }
