@@ -27,15 +27,16 @@ public class Localization : MonoBehaviour {
 	{
 		Instance = this;
 		SetSystemLanguage ();
-	}
-
-	void Start()
-	{
+		// Built here, before any Start, so LocalizationText can read them in its Start.
 		Words = new Dictionary<LangType, List<string>> ();
 		var l = Enum.GetValues (typeof(LangType));
 		foreach (var xx in l)
 			Words [(LangType)xx] = new List<string> ();
 		LoadWords ();
+	}
+
+	void Start()
+	{
 		Translation ();
 	}
 

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class LocalizationText : MonoBehaviour {
 
-	private void Awake()
+	private void Start()
 	{
 		GetComponent<Text> ().text = Localization.Instance.GetWord (gameObject.name);
 	}

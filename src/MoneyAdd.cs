@@ -48,6 +48,8 @@ public class MoneyAdd : MonoBehaviour {
 		var request = new LoginWithCustomIDRequest () {TitleId = "YOUR_TITLE_ID", CreateAccount=true, CustomId = custom_id};
 		PlayFabClientAPI.LoginWithCustomID (request, result => {
 			AddVirtualCurrency(50);
-		}, errorCall => {}, null, null);
+		}, errorCall => {
+			Debug.Log("PVUELog - There was an error Logging In With Custom ID (Client)! The error is: '"
+				+ errorCall.Error + "'!"); }, null, null);
 	}
 }

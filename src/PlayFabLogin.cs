@@ -106,17 +106,18 @@ public class PlayFabLogin : MonoBehaviour
 
     void GetInventory()
     {
-        if(inventory_items.Count != 0)
-        {
-            inventory_items.Clear();
-        }
-
         if (PlayFabClientAPI.IsClientLoggedIn())
         {
             Debug.Log("Inventory");
             var request = new GetUserInventoryRequest();
             PlayFabClientAPI.GetUserInventory(request, (result) =>
             {
+                // Cleared only when the new inventory has come, so a failed request keeps the old one.
+                if(inventory_items.Count != 0)
+                {
+                    inventory_items.Clear();
+                }
+
                 for (int i = 0; i < result.Inventory.Count; ++i)
                 {
                     
@@ -131,7 +132,7 @@ public class PlayFabLogin : MonoBehaviour
             },
             (errorCall) =>
             {
-                
+                Debug.Log("PVUELog - There was an error Getting User Inventory (Client)! The error is: '" + errorCall.Error + "'!");
             });
         }
     }

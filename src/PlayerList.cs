@@ -57,9 +57,10 @@ public class PlayerList : Photon.MonoBehaviour
     }
 
     [PunRPC]
-    void KickPlayer(string player_name)
+    void KickPlayer(string player_name, PhotonMessageInfo info)
     {
-        if (PhotonNetwork.playerName == player_name)
+        // Only the master client may kick, as Kick sends it.
+        if (PhotonNetwork.playerName == player_name && info.sender.isMasterClient)
         {
             StartCoroutine(StartKick());
         }

@@ -233,7 +233,9 @@ public class Prop : Photon.MonoBehaviour {
     {
         if (RoomProperties.GetGameMode() == RoomProperties.GameMode.Adventure)
         {
-            if (photonView.isMine == true)
+            // The master client alone writes the counts, so removals by two owners at once are
+            // not lost to each other's stale copy.
+            if (PhotonNetwork.isMasterClient == true)
             {
                 switch (type)
                 {

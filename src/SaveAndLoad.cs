@@ -144,10 +144,13 @@ public class SaveAndLoad : MonoBehaviour
             return;
         }
 
-        XmlTextReader reader = new XmlTextReader(folder + fileName);
-        reader.XmlResolver = null;
         XmlDocument doc = new XmlDocument();
-        doc.Load(reader);
+        // The file is closed even when it doesn't parse.
+        using (XmlTextReader reader = new XmlTextReader(folder + fileName))
+        {
+            reader.XmlResolver = null;
+            doc.Load(reader);
+        }
 
         XmlNode rootNode = doc.DocumentElement;
 
@@ -214,7 +217,6 @@ public class SaveAndLoad : MonoBehaviour
                 }
             }
         }
-        reader.Close();
     }
 
     private string GetCurrentName(string name)

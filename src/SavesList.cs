@@ -86,17 +86,25 @@ public class SavesList : MonoBehaviour
             button_info.saveList = this;
 
             // Each file is parsed only for its root element name, the map it was saved on; a
-            // malformed file throws here and stops the listing.
-            XmlTextReader reader = new XmlTextReader(folder + file.Name);
-            reader.XmlResolver = null;
+            // malformed file gets no button, and the files after it are still listed.
             XmlDocument doc = new XmlDocument();
-            doc.Load(reader);
+            using (XmlTextReader reader = new XmlTextReader(folder + file.Name))
+            {
+                reader.XmlResolver = null;
+                try
+                {
+                    doc.Load(reader);
+                }
+                catch (XmlException)
+                {
+                    Destroy(obj_button.gameObject);
+                    continue;
+                }
+            }
 
             XmlNode rootNode = doc.DocumentElement;
 
             button_info.map = rootNode.Name;
-
-            reader.Close();
 
             buttons.Add(obj_button);
         }

@@ -50,14 +50,16 @@ public class ScreenShoot : MonoBehaviour
 			RenderTexture.active = null;
 			Destroy(renderTexture);
 			byte[] bytes = screenShot.EncodeToPNG();
+			Destroy(screenShot);
 			string filename = ScreenShotName(resWidth, resHeight);
 			File.WriteAllBytes(filename, bytes);
 
 			takeHiResShot = false;
 
 		}
-		catch
+		catch (Exception e)
 		{
+			Debug.LogException(e);
 			takeHiResShot = false;
 		}
 	}

@@ -114,7 +114,13 @@ public class ServerList : MonoBehaviour
     }
     public void SetMaxProps(string text)
     {
-        var props = int.Parse(text);
+        int props;
+        // Empty or non-numeric text keeps the last valid count.
+        if (!int.TryParse(text, out props))
+        {
+            server_create_setup.max_props_input_field.text = current_props.ToString();
+            return;
+        }
         if (props > max_props)
         {
             server_create_setup.max_props_input_field.text = max_props.ToString();
@@ -130,7 +136,13 @@ public class ServerList : MonoBehaviour
 
     public void SetMaxVehicles(string text)
     {
-        var vehi = int.Parse(text);
+        int vehi;
+        // Empty or non-numeric text keeps the last valid count.
+        if (!int.TryParse(text, out vehi))
+        {
+            server_create_setup.max_vehicles_input_field.text = current_vehicles.ToString();
+            return;
+        }
         if (vehi > max_vehicles)
         {
             server_create_setup.max_vehicles_input_field.text = max_vehicles.ToString();

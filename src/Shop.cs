@@ -55,12 +55,17 @@ public class Shop : MonoBehaviour
     void Awake()
     {
         play_fab_login = GetComponent<PlayFabLogin>();
-        PlayFabLogin.OnChanged += OnUpdateInventory;
 
         if (!ObscuredPrefs.HasKey("CharacterNumber"))
         {
             ObscuredPrefs.SetInt("CharacterNumber", 0);
         }
+    }
+
+    // Subscribed on each enable, as OnDisable unsubscribes.
+    void OnEnable()
+    {
+        PlayFabLogin.OnChanged += OnUpdateInventory;
     }
     #endregion
 
@@ -74,7 +79,7 @@ public class Shop : MonoBehaviour
         }
         if (play_fab_login.inventory_items.Contains(characters[character_number].ItemId))//Если куплен
         {
-            buy_select_text_character.text = Localization.Instance.GetWord("Select");
+            buy_select_text_character.text = Localization.Instance.GetWord(ObscuredPrefs.GetInt("CharacterNumber") == characters[character_number].number_skin ? "Selected" : "Select");
             if (price_panel_character.activeSelf)
             {
                 price_panel_character.SetActive(false);

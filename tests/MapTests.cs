@@ -271,10 +271,10 @@ public class MapTests : GameTest
         Get<PhotonView>("PropBarrel").ownerId = PhotonNetwork.AddRemotePlayer("Bob").ID;
         PhotonNetwork.Destroy(Find("PropBarrel"));
         Run();
-        Assert.Equal(5, RoomProperties.GetPropsCount());
+        Assert.Equal(4, RoomProperties.GetPropsCount());
         PhotonNetwork.Destroy(Find("PropBox"));
         Run();
-        Assert.Equal(4, RoomProperties.GetPropsCount());
+        Assert.Equal(3, RoomProperties.GetPropsCount());
     }
 
     [Fact]
@@ -394,10 +394,13 @@ public class MapTests : GameTest
         Edit("FindName", "Hosted");
         Click("Find");
         Run();
-        Get<PhotonView>("PlayersPanel").RPC("KickPlayer", PhotonTargets.All, "Bob");
+        var view = Get<PhotonView>("PlayersPanel");
+        PhotonPlayer host = PhotonNetwork.playerList.First(p => p.isMasterClient);
+        view.ReceiveRPC(host, "KickPlayer", "Bob");
+        view.ReceiveRPC(PhotonNetwork.AddRemotePlayer("Bob"), "KickPlayer", "Ann");
         Run();
         Assert.False(Shown("KickPanel"));
-        Get<PhotonView>("PlayersPanel").RPC("KickPlayer", PhotonTargets.All, "Ann");
+        view.ReceiveRPC(host, "KickPlayer", "Ann");
         Run();
         Assert.Equal("You were kicked from the server", TextOf("Kicked"));
         Remote("PropBox", Vector3.zero);

@@ -187,6 +187,16 @@ public class MenuTests : GameTest
         Assert.Equal("Магазин", TextOf("Shop"));
         Click("PlayButton");
         Assert.Equal("Создать сервер", TextOf("CreateServer"));
+
+        // A localized text shown as its scene loads reads the words once they are loaded.
+        Engine.RegisterScene("Kick", () =>
+        {
+            Scenes.Obj("Words").AddComponent<Localization>().translate_text = new Text[0];
+            Scenes.Obj("Kicked").AddComponent<Text>().gameObject.AddComponent<LocalizationText>();
+        });
+        Engine.LoadScene("Kick");
+        Run();
+        Assert.Equal("Вас выгнали с сервера", TextOf("Kicked"));
     }
 
     [Fact]

@@ -1,7 +1,7 @@
 // Stand-in for the Photon PUN 1.x network plug-in and its cloud (a game server, not rebuilt):
 // one local client and an in-process lobby. Callbacks reach every active script by name at the
-// start of the next frame. Other clients are not run: ListRoom and AddRemotePlayer (stand-in
-// only) stand for them.
+// start of the next frame. Other clients are not run: ListRoom, AddRemotePlayer and
+// PhotonView.ReceiveRPC (stand-in only) stand for them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -95,7 +95,10 @@ public class Room : RoomInfo
     }
 }
 
-public class PhotonMessageInfo { }
+public class PhotonMessageInfo
+{
+    public PhotonPlayer sender;
+}
 
 public class PhotonStream
 {
@@ -133,10 +136,19 @@ public class PhotonView : UnityEngine.MonoBehaviour
             Debug.Log("RPC " + method + " sent to " + target + " (no other client runs here)");
             return;
         }
+        ReceiveRPC(PhotonNetwork.player, method, parameters);
+    }
+
+    /// <summary>Stand-in only: an RPC from sender (another client or this one) arrives; a method
+    /// that ends in PhotonMessageInfo gets the sender there.</summary>
+    public void ReceiveRPC(PhotonPlayer sender, string method, params object[] parameters)
+    {
         foreach (var script in gameObject.components.OfType<UnityEngine.MonoBehaviour>().ToArray())
         {
             MethodInfo m = script.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (m != null && m.IsDefined(typeof(PunRPC), true)) Engine.Guard(() => m.Invoke(script, parameters));
+            if (m == null || !m.IsDefined(typeof(PunRPC), true)) continue;
+            object[] args = m.GetParameters().Length > parameters.Length ? parameters.Append(new PhotonMessageInfo { sender = sender }).ToArray() : parameters;
+            Engine.Guard(() => m.Invoke(script, args));
         }
     }
 
