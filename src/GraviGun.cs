@@ -58,18 +58,19 @@ public class GraviGun : Photon.MonoBehaviour {
         RaycastHit hit;
         if (Physics.Raycast(ray, out hit, max_distance)) {
             if (hit.transform.tag == "Prop" || hit.transform.tag == "Vehicle" || hit.transform.tag == "Mechanism"){
-                current_prop = hit.transform.gameObject.GetComponent<Prop>();
-                if (current_prop == null)
+                var prop = hit.transform.gameObject.GetComponent<Prop>();
+                if (prop == null)
                     return;
                 if (RoomProperties.GetGameMode() == RoomProperties.GameMode.TTT) {
-                    if (!current_prop.CanGet() || take_process)
+                    if (!prop.CanGet() || take_process)
                         return;
                 } else {
-                    if (!current_prop.photonView.isMine) {
+                    if (!prop.photonView.isMine) {
                         ChatManager.Instance.PostWarning(Localization.Instance.GetWord("ObjectNotMy"));
                         return;
                     }
                 }
+                current_prop = prop;
                 StartCoroutine(GetObjectCoroutine(hit));
             }
         }

@@ -126,7 +126,8 @@ public class MapTests : GameTest
         Assert.True(Me.GetComponentInChildren<GraviGun>().take);
         Assert.True(view.isMine);
 
-        // While a grab waits for ownership, a click on a prop that CanGet refuses grabs nothing.
+        // While a grab waits for ownership, a click on a prop that CanGet refuses neither grabs it
+        // nor turns the pending grab to it.
         Press("Fire");
         GameObject box = Find("PropBox"), barrel = Find("PropBarrel");
         box.GetComponent<Prop>().take = true;
@@ -139,7 +140,9 @@ public class MapTests : GameTest
         barrel.transform.position = new Vector3(20f, 1f, -20f);
         box.transform.position = new Vector3(0f, 1.7f, 3f);
         Press("Fire");
-        Assert.False(Me.GetComponentInChildren<GraviGun>().take || view.isMine);
+        Assert.False(view.isMine);
+        Assert.True(Me.GetComponentInChildren<GraviGun>().take);
+        Assert.Equal("GraviGunPoint", barrel.transform.parent?.name);
     }
 
     [Fact]
