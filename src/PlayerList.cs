@@ -35,7 +35,7 @@ public class PlayerList : Photon.MonoBehaviour
         for(int i = 0; i < PhotonNetwork.playerList.Length; ++i)
         {
             PhotonPlayer player = PhotonNetwork.playerList [i];
-            GameObject new_player = Instantiate(player_button) as GameObject;
+            GameObject new_player = Instantiate(player_button);
             player_list_buttons.Add(new_player);
             new_player.transform.SetParent(gui_manager.players_list_setup.root_list);
             new_player.transform.localScale = Vector3.one;

@@ -76,19 +76,19 @@ public class PlayerManager : Photon.MonoBehaviour
         //effect
         if(hit_point != Vector3.zero && anim_sync.death == false)
         {
-            GameObject b = Instantiate((GameObject)Resources.Load("Blood"), hit_point, Quaternion.LookRotation((hit_point - new Vector3(transform.position.x, hit_point.y, transform.position.z)))) as GameObject;
+            Instantiate((GameObject)Resources.Load("Blood"), hit_point, Quaternion.LookRotation((hit_point - new Vector3(transform.position.x, hit_point.y, transform.position.z))));
         }
 
         if (photonView.isMine == true)
         {
             if (death == true) {return;}
 
-            hp = (float)hp - damage;
+            hp = hp - damage;
             damaged = true;
             gui_manager.SetSliderHpValue(hp, 100f);
             m_rigidbody.AddForce(dir * explosion_force, ForceMode.Impulse);
 
-            if ((float)hp <= 0 && death == false)
+            if (hp <= 0 && death == false)
             {
                 StartCoroutine(Death());
             }

@@ -115,7 +115,7 @@ public class Prop : Photon.MonoBehaviour {
     
     void ExplodeDamage()
     {
-        GameObject b = Instantiate((Object)explode_setup.explosion_particle, transform.position, Quaternion.identity) as GameObject;
+        Instantiate(explode_setup.explosion_particle, transform.position, Quaternion.identity);
 
 		Collider[] colliders = Physics.OverlapSphere(transform.position, explode_setup.radius);
         List<GameObject> vehicle_list = new List<GameObject>();

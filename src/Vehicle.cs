@@ -78,7 +78,7 @@ public class Vehicle : Photon.MonoBehaviour {
 		nicknames = new GameObject[nickname_points.Length];
 		nicknames_text = new TextMesh[nickname_points.Length];
 		for(int i = 0; i < nickname_points.Length; i++){
-			GameObject o = Instantiate( res, nickname_points[i].position, Quaternion.identity) as GameObject;
+			GameObject o = Instantiate( res, nickname_points[i].position, Quaternion.identity);
 			o.transform.parent = nickname_points[i];
 			nicknames[i] = o;
 			nicknames_text[i] = nicknames[i].GetComponentInChildren<TextMesh>();
@@ -171,7 +171,7 @@ public class Vehicle : Photon.MonoBehaviour {
 	[PunRPC]
 	void VehicleExplode(){
 		destroy = true;
-		 GameObject o = Instantiate(explosion_particle, transform.position + explosion_position, Quaternion.identity) as GameObject;
+		 GameObject o = Instantiate(explosion_particle, transform.position + explosion_position, Quaternion.identity);
 		 o.transform.SetParent( transform);
 		if (photonView.isMine) {
 			// Only the owner's physics moves the body, so the impulse is applied only there.
