@@ -29,9 +29,9 @@ public class Localization : MonoBehaviour {
 		SetSystemLanguage ();
 		// Built here, before any Start, so LocalizationText can read them in its Start.
 		Words = new Dictionary<LangType, List<string>> ();
-		var l = Enum.GetValues (typeof(LangType));
-		foreach (var xx in l)
-			Words [(LangType)xx] = new List<string> ();
+		var lang_types = Enum.GetValues (typeof(LangType));
+		foreach (var lang_type in lang_types)
+			Words [(LangType)lang_type] = new List<string> ();
 		LoadWords ();
 	}
 
@@ -129,9 +129,9 @@ public class Localization : MonoBehaviour {
 
 	public void NextLanguage()
 	{
-		var l = Enum.GetValues (typeof(LangType));
+		var lang_types = Enum.GetValues (typeof(LangType));
 		int lang = (int)language + 1;
-		if (lang >= l.Length)
+		if (lang >= lang_types.Length)
 			lang = 1;
 		SetLanguage ((LangType)lang);
 	}

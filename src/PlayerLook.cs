@@ -5,7 +5,7 @@ public class PlayerLook : Photon.MonoBehaviour
 
   public Transform camera;
   public Transform look_point;
-  public float f1 = 0.3f;
+  public float look_weight = 0.3f;
   Animator animator;
   Vector3 look_vector;
 
@@ -46,6 +46,6 @@ public class PlayerLook : Photon.MonoBehaviour
       return;
     }
     animator.SetLookAtPosition(look_point.position);
-    animator.SetLookAtWeight(f1, 1);
+    animator.SetLookAtWeight(look_weight, 1);
   }
 }

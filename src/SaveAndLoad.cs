@@ -235,27 +235,27 @@ public class SaveAndLoad : MonoBehaviour
 
     private XmlAttribute attribute(string name, XmlDocument doc, float value)
     {
-        XmlAttribute rot_x = doc.CreateAttribute(name);
-        rot_x.Value = value.ToString();
-        return rot_x;
+        XmlAttribute attr = doc.CreateAttribute(name);
+        attr.Value = value.ToString();
+        return attr;
     }
     private XmlAttribute attribute(string name, XmlDocument doc, int value)
     {
-        XmlAttribute rot_x = doc.CreateAttribute(name);
-        rot_x.Value = value.ToString();
-        return rot_x;
+        XmlAttribute attr = doc.CreateAttribute(name);
+        attr.Value = value.ToString();
+        return attr;
     }
     private XmlAttribute attribute(string name, XmlDocument doc, bool value)
     {
-        XmlAttribute rot_x = doc.CreateAttribute(name);
-        rot_x.Value = value.ToString();
-        return rot_x;
+        XmlAttribute attr = doc.CreateAttribute(name);
+        attr.Value = value.ToString();
+        return attr;
     }
     private XmlAttribute attribute(string name, XmlDocument doc, string value)
     {
-        XmlAttribute rot_x = doc.CreateAttribute(name);
-        rot_x.Value = value;
-        return rot_x;
+        XmlAttribute attr = doc.CreateAttribute(name);
+        attr.Value = value;
+        return attr;
     }
     /// <summary>
     /// Missing or unparsable attributes read as 0 or false, so a damaged entry loads at the origin
