@@ -35,9 +35,7 @@ public class ButtonGroup : MonoBehaviour
         {
             foreach (Button button in buttons)
             {
-                Text text = null;
-                text = button.GetComponentInChildren<Text>();
-                texts.Add(text);
+                texts.Add(button.GetComponentInChildren<Text>());
             }
         }
 

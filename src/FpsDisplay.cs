@@ -29,9 +29,7 @@ public class FpsDisplay : MonoBehaviour
             float fps = 1.0f / deltaTime;
 
 
-            string tmp = string.Format("{0:0.0} ms ({1:0.} fps)", msec, fps);
-
-            text.text = tmp;
+            text.text = string.Format("{0:0.0} ms ({1:0.} fps)", msec, fps);
             timer = 0;
         }
     }

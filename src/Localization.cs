@@ -132,7 +132,7 @@ public class Localization : MonoBehaviour {
 		var lang_types = Enum.GetValues (typeof(LangType));
 		int lang = (int)language + 1;
 		if (lang >= lang_types.Length)
-			lang = 1;
+			lang = (int)LangType.ru;
 		SetLanguage ((LangType)lang);
 	}
 
